@@ -618,7 +618,7 @@ namespace ObreTia
         public System.IO.FileInfo AudioFile { get { return this.audioFile; } set { audioFile = value; } }
         public long AudioFileSize { get { return this.audioFileSize; } set { audioFileSize = value; } }
         public long AudioFileDuration { get { return this.audioFileDuration; } set { audioFileDuration = value; } }
-        public String ServiceURL { get { return this.serviceURL; } set { serviceURL = value; } }
+        public String ServiceURL { get { return this.serviceURL; } set { serviceURL = value; BelbeZaASRClient.ServiceURL = value; } }
 
 
 

@@ -1,0 +1,40 @@
+using System.IO;
+using System.Threading;
+using Xunit;
+
+namespace ObreTia.Tests
+{
+    public class ResultTests
+    {
+        [Fact]
+        public void ResultOfAnUploadedOrderIsPrintedInBothModesAndAnUnknownOrderIsRefused()
+        {
+            using (ServiceStandIn service = new ServiceStandIn())
+            {
+                string file = Path.GetTempFileName();
+                File.WriteAllText(file, "hello world\n\nsecond line here\n");
+                BelbeZaASRWorker worker = new BelbeZaASRWorker();
+                worker.ServiceURL = service.Url;
+                worker.AudioFile = new FileInfo(file);
+                worker.AudioFileDuration = 4;
+                Assert.True(worker.Start(), worker.LastError);
+                // The order is submitted on the upload thread after the last block.
+                string result = null;
+                for (int i = 0; i < 100 && result == null; i++)
+                {
+                    Thread.Sleep(100);
+                    result = worker.GetResult(emResultMode.CommonResult);
+                }
+                Assert.Equal("hello world\nsecond line here\n", result);
+
+                Assert.Contains("hello world\nsecond line here\n",
+                    Processes.Run("ObreTia.exe", service.Url, "0", worker.OrderId));
+                Assert.Contains("[ 00:00:00-00:00:02 ] : hello world\r\n[ 00:00:02-00:00:04 ] : second line here\r\n",
+                    Processes.Run("ObreTia.exe", service.Url, "1", worker.OrderId));
+                Assert.Contains("GetOrderResult Failed ! Error: [ order not found: no-such-order ]",
+                    Processes.Run("ObreTia.exe", service.Url, "0", "no-such-order"));
+                File.Delete(file);
+            }
+        }
+    }
+}
