@@ -28,7 +28,7 @@ namespace ObreTia
             }
 
             pipeClient.Connect();
-            pipeClient.ReadMode = PipeTransmissionMode.Message;
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT) pipeClient.ReadMode = PipeTransmissionMode.Message;
             return true;
 
         }
@@ -106,6 +106,7 @@ namespace ObreTia
 
         public void Release()
         {
+            pipeClient.Close();
         }
 
         void ReadBytes(byte[] buff, int byteCount)

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace ObreTia.Tests
@@ -28,9 +29,14 @@ namespace ObreTia.Tests
             using (Process p = Start(exe, args))
             {
                 p.StandardInput.Close();
-                string output = p.StandardOutput.ReadToEnd();
-                Assert.True(p.WaitForExit(60000), exe + " did not exit");
-                return output;
+                Task<string> output = p.StandardOutput.ReadToEndAsync();
+                bool exited = p.WaitForExit(60000);
+                if (!exited)
+                {
+                    p.Kill();
+                }
+                Assert.True(exited, exe + " did not exit");
+                return output.Result;
             }
         }
     }

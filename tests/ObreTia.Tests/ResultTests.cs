@@ -17,6 +17,9 @@ namespace ObreTia.Tests
                 worker.ServiceURL = service.Url;
                 worker.AudioFile = new FileInfo(file);
                 worker.AudioFileDuration = 4;
+                // Small blocks, the last one short: the stand-in refuses blocks out of order and
+                // an order whose bytes did not all arrive.
+                worker.UploadBlockSize = 8;
                 Assert.True(worker.Start(), worker.LastError);
                 // The order is submitted on the upload thread after the last block.
                 string result = null;

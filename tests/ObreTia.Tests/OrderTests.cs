@@ -1,0 +1,28 @@
+using System.IO;
+using Xunit;
+
+namespace ObreTia.Tests
+{
+    public class OrderTests
+    {
+        [Fact]
+        public void NewOrderIsUploadedAndAnsweredOverTheParentsPipe()
+        {
+            using (ServiceStandIn service = new ServiceStandIn())
+            {
+                string file = Path.GetTempFileName();
+                File.WriteAllText(file, "the quick brown fox\njumps over\nthe lazy dog\n");
+                string output = Processes.Run("PipeParent.exe", Path.Combine(Processes.Dir, "ObreTia.exe"), service.Url,
+                    "user", "pass", "YOUR_SESSION_ID", "YOUR_REQUEST_KEY", file, "6", "1");
+                File.Delete(file);
+
+                Assert.Matches("order info: emSuccess [0-9a-f]{32}", output);
+                Assert.Contains("upload progress: emSuccess 100", output);
+                Assert.Contains("order result: emSuccess", output);
+                Assert.Contains("[ 00:00:00-00:00:02 ] : the quick brown fox\r\n[ 00:00:02-00:00:04 ] : jumps over\r\n"
+                    + "[ 00:00:04-00:00:06 ] : the lazy dog\r\n", output);
+                Assert.Contains("child exit code: 0", output);
+            }
+        }
+    }
+}
