@@ -204,9 +204,9 @@ namespace ObreTia {
                         }
                     }
 
-                    // This loop runs whenever Content is non-null; with an empty Content array,
-                    // LatticeList is still null when Count is read here.
-                    for (int i = 0; i < result.LatticeList.Count; i++) {
+                    // With an empty Content array LatticeList stays null, which the caller reports
+                    // as an empty result.
+                    for (int i = 0; result.LatticeList != null && i < result.LatticeList.Count; i++) {
                         ObreTia.Service.Lattice[] lattice = ((ObreTia.Service.ArtificialResultItem)result.LatticeList[i]).lattice;
                         foreach (ObreTia.Service.Lattice lat in lattice) {
                             // The third parse level: each lattice holds its best sentence as a

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Net;
 using System.Threading;
 using Xunit;
 
@@ -37,6 +38,34 @@ namespace ObreTia.Tests
                 Assert.Contains("GetOrderResult Failed ! Error: [ order not found: no-such-order ]",
                     Processes.Run("ObreTia.exe", service.Url, "0", "no-such-order"));
                 File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void AnEmptyArtificialResultAndAnHttpErrorStatusAreFailures()
+        {
+            Assert.Contains("Get ASR Result Is Empty!", ResultFromReply(HttpStatusCode.OK,
+                "{\"status\":\"000000\",\"descInfo\":\"success\",\"content\":[]}", "1"));
+            Assert.Contains("GetOrderResult Failed ! Error: [ getOrderResult Failed!! ERROR: HTTP 500", ResultFromReply(HttpStatusCode.InternalServerError,
+                "{\"status\":\"000000\",\"descInfo\":\"success\",\"content\":[{\"orderId\":\"order1\",\"result\":\"not a result\"}]}", "0"));
+        }
+
+        // Runs ObreTia.exe against a service that sends this one reply, encrypted, under this status.
+        static string ResultFromReply(HttpStatusCode status, string reply, string resultMode)
+        {
+            string url = ServiceStandIn.FreeUrl();
+            using (HttpListener listener = new HttpListener())
+            {
+                listener.Prefixes.Add(url);
+                listener.Start();
+                listener.GetContextAsync().ContinueWith(t =>
+                {
+                    byte[] body = AES.AESEncrypt(reply, "YOUR_REQUEST_KEY");
+                    t.Result.Response.StatusCode = (int)status;
+                    t.Result.Response.OutputStream.Write(body, 0, body.Length);
+                    t.Result.Response.Close();
+                });
+                return Processes.Run("ObreTia.exe", url, resultMode, "order1");
             }
         }
     }

@@ -17,15 +17,19 @@ namespace ObreTia.Tests
 
         public ServiceStandIn()
         {
+            Url = FreeUrl();
+            process = Processes.Start("TranscribeService.exe", Url, "YOUR_SESSION_ID", "YOUR_REQUEST_KEY");
+            Assert.Contains("listening", process.StandardOutput.ReadLine());
+            process.StandardOutput.ReadToEndAsync();
+        }
+
+        public static string FreeUrl()
+        {
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            Url = "http://127.0.0.1:" + port + "/DkhService/v1/";
-
-            process = Processes.Start("TranscribeService.exe", Url, "YOUR_SESSION_ID", "YOUR_REQUEST_KEY");
-            Assert.Contains("listening", process.StandardOutput.ReadLine());
-            process.StandardOutput.ReadToEndAsync();
+            return "http://127.0.0.1:" + port + "/DkhService/v1/";
         }
 
         public void Dispose()

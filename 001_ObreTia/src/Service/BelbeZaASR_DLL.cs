@@ -285,7 +285,7 @@ namespace ObreTia
                 }
 
 
-                System.Net.HttpStatusCode code = System.Net.HttpStatusCode.OK;
+                System.Net.HttpStatusCode code = response.StatusCode;
 
                 if (code == System.Net.HttpStatusCode.OK)
                 {
@@ -300,9 +300,16 @@ namespace ObreTia
                     catch (Exception ex1)
                     {
                         Console.WriteLine(ex1.Message);
+                        lastError = service + " Failed!! ERROR: " + ex1.Message;
+                        return null;
                     }
 
 
+                }
+                else
+                {
+                    lastError = service + " Failed!! ERROR: HTTP " + (int)code + " " + response.ReasonPhrase;
+                    return null;
                 }
 
 
@@ -710,9 +717,9 @@ namespace ObreTia
 
             ServiceGetOrderResultRequestResult rsp = BelbeZaASRClient.GetOrderResult(getOrderResultRequest);
 
-            if (!rsp.isSuccess())
+            if (rsp == null || !rsp.isSuccess())
             {
-                this.lastError = "GetOrderResult Failed ! Error: [ " + rsp.DescInfo + " ]";
+                this.lastError = "GetOrderResult Failed ! Error: [ " + (rsp == null ? BelbeZaASRClient.LastError : rsp.DescInfo) + " ]";
                 this.lastErrorCode = -1;
 
                 return null;
@@ -742,9 +749,9 @@ namespace ObreTia
 
             ServiceGetArtificialResultResult rsp = BelbeZaASRClient.GetArtificialResult(artReq);
 
-            if (!rsp.isSuccess())
+            if (rsp == null || !rsp.isSuccess())
             {
-                this.lastError = "GetArtificialResult Failed! Error: [ " + rsp.DescInfo + " ]";
+                this.lastError = "GetArtificialResult Failed! Error: [ " + (rsp == null ? BelbeZaASRClient.LastError : rsp.DescInfo) + " ]";
                 this.lastErrorCode = -1;
                 Console.WriteLine(this.lastError);
 
