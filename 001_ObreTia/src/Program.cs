@@ -145,13 +145,14 @@ namespace ObreTia
                 {
                     emMsgType type = emMsgType.emUnknown;
                     String info = null;
-                    // A failed read is logged but the loop keeps going, acting on whatever type
-                    // holds, which defaults to emUnknown and matches no branch.
+                    // A failed read means the parent closed or broke the pipe: it is logged, and
+                    // the pipe is released and Main returns as on quit.
                     result = send.ReadMessage(ref type, ref info);
                     if (false == result)
                     {
                         Console.WriteLine("Read Pipe Message Failed!" + send.LastErrer);
-
+                        send.Release();
+                        return;
                     }
                     // Quit is handled here by releasing the pipe and returning, so the later
                     // emQuit branch that sends an acknowledgement is never reached.

@@ -20,6 +20,8 @@ namespace ObreTia
             try
             {
                 pipeClient = new NamedPipeClientStream(".", pipeName, PipeDirection.InOut);
+                pipeClient.Connect(5000);
+                if (Environment.OSVersion.Platform == PlatformID.Win32NT) pipeClient.ReadMode = PipeTransmissionMode.Message;
             }
             catch (Exception ex)
             {
@@ -27,8 +29,6 @@ namespace ObreTia
                 return false;
             }
 
-            pipeClient.Connect();
-            if (Environment.OSVersion.Platform == PlatformID.Win32NT) pipeClient.ReadMode = PipeTransmissionMode.Message;
             return true;
 
         }
