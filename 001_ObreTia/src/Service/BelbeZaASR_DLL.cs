@@ -606,7 +606,7 @@ namespace ObreTia
 
 
 
-        bool stopUploadFile;
+        volatile bool stopUploadFile;
 
         String orderId;
         long audioId;
@@ -660,6 +660,7 @@ namespace ObreTia
 
 
 
+            this.stopUploadFile = false;
             this.threadUploadFile = new Thread(new ThreadStart(UploadThreadMethod));
             this.threadUploadFile.Start();
 
@@ -938,8 +939,6 @@ namespace ObreTia
         void UploadThreadMethod()
         {
 
-            this.stopUploadFile = false;
-
             Stream strm = null;
 
             try
@@ -1002,7 +1001,8 @@ namespace ObreTia
                     this.lastError = "Upload audio File [ " + audioFile.FullName + " ] Failed! Error: [" + ex1.Message + "]";
                     this.lastErrorCode = -1;
 
-                    break;
+                    strm.Close();
+                    return;
 
                 }
 
