@@ -150,7 +150,7 @@ namespace ObreTia
                     result = send.ReadMessage(ref type, ref info);
                     if (false == result)
                     {
-                        Console.WriteLine("Read Pipe Message Failed!" + send.LastErrer);
+                        Console.WriteLine("Read Pipe Message Failed!" + send.LastError);
                         send.Release();
                         return;
                     }

@@ -9,10 +9,10 @@ namespace ObreTia
     {
         NamedPipeClientStream pipeClient;
 
-        string lastErrer;
-        public string LastErrer
+        string lastError;
+        public string LastError
         {
-            get { return lastErrer; }
+            get { return lastError; }
         }
 
         public bool ConnectPipeServer(string pipeName)
@@ -25,7 +25,7 @@ namespace ObreTia
             }
             catch (Exception ex)
             {
-                lastErrer = ex.Message;
+                lastError = ex.Message;
                 return false;
             }
 
@@ -69,7 +69,7 @@ namespace ObreTia
             }
             catch (Exception ex)
             {
-                lastErrer = ex.Message;
+                lastError = ex.Message;
                 return false;
             }
             return true;
@@ -84,8 +84,8 @@ namespace ObreTia
                 byte[] buff = Encoding.UTF8.GetBytes(msg);
                 byte[] lenBytes = BitConverter.GetBytes(buff.Length);
 
-                byte[] typeBytes = new byte[1] { Convert.ToByte((emMsgType)emType) };
-                byte[] statusBytes = new byte[1] { Convert.ToByte((emMsgStatus)emStatus) };
+                byte[] typeBytes = new byte[1] { Convert.ToByte(emType) };
+                byte[] statusBytes = new byte[1] { Convert.ToByte(emStatus) };
 
                 byte[] headByte = UtilTools.concatBytes(lenBytes, typeBytes);
                 headByte = UtilTools.concatBytes(headByte, statusBytes);
@@ -97,7 +97,7 @@ namespace ObreTia
             }
             catch (Exception ex)
             {
-                lastErrer = ex.Message;
+                lastError = ex.Message;
                 return false;
             }
             return true;
@@ -139,14 +139,14 @@ namespace ObreTia
             int lenLen = sizeof(byte);
             byte[] rc = new byte[lenLen];
             this.ReadBytes(rc, lenLen);
-            return (emMsgType)Convert.ToInt32(rc[0]);
+            return (emMsgType)rc[0];
         }
         emMsgStatus ReadMessageStatus()
         {
             int lenLen = sizeof(byte);
             byte[] rc = new byte[lenLen];
             this.ReadBytes(rc, lenLen);
-            return (emMsgStatus)Convert.ToInt32(rc[0]);
+            return (emMsgStatus)rc[0];
 
         }
 
