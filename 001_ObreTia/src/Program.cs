@@ -98,10 +98,10 @@ namespace ObreTia
   
  
             // Runs for every count of two or more, including after the three-argument branch.
-            Console.WriteLine("" + args[0]);
+            Console.WriteLine(args[0]);
             if (args.Length == 9)
             {
-                ZaldaDexClient send = new ZaldaDexClient();
+                ZaldaDexClient pipeClient = new ZaldaDexClient();
 				
 				String HttpServiceAddr = args[0];
 				String UserName = args[1];
@@ -121,7 +121,7 @@ namespace ObreTia
                 // Gives the parent time to create the pipe server before connecting; connecting
                 // too early fails and ends the process.
                 Thread.Sleep(1500);
-                bool result = send.ConnectPipeServer(pipeName);
+                bool result = pipeClient.ConnectPipeServer(pipeName);
                 if (false == result)
                 {
                     Console.WriteLine("======connect pipe [ {0} ] failed!", pipeName);
@@ -138,8 +138,7 @@ namespace ObreTia
 				
 				// The outcome is kept because each order-info request later reports it; Start is
 				// never retried.
-				result = worker.Start();
-                bool startWorkResult = result;
+				bool startWorkResult = worker.Start();
 				
                 while (true)
                 {
@@ -147,18 +146,18 @@ namespace ObreTia
                     String info = null;
                     // A failed read means the parent closed or broke the pipe: it is logged, and
                     // the pipe is released and Main returns as on quit.
-                    result = send.ReadMessage(ref type, ref info);
+                    result = pipeClient.ReadMessage(ref type, ref info);
                     if (false == result)
                     {
-                        Console.WriteLine("Read Pipe Message Failed!" + send.LastError);
-                        send.Release();
+                        Console.WriteLine("Read Pipe Message Failed!" + pipeClient.LastError);
+                        pipeClient.Release();
                         return;
                     }
                     // Quit is handled here by releasing the pipe and returning, so the later
                     // emQuit branch that sends an acknowledgement is never reached.
                     if (type == emMsgType.emQuit)
                     {
-                        send.Release();
+                        pipeClient.Release();
                         return;
                     }
 
@@ -177,7 +176,7 @@ namespace ObreTia
                             status = emMsgStatus.emFailed;
 
                         }
-                            send.WriteMessage(type, status, resultString);
+                            pipeClient.WriteMessage(type, status, resultString);
                     }
 
                     if (type == emMsgType.emGetUploadProgress)
@@ -198,7 +197,7 @@ namespace ObreTia
                             resultString = progress.ToString();
                             status = emMsgStatus.emSuccess;
                         }
-                        send.WriteMessage(type, status , resultString);
+                        pipeClient.WriteMessage(type, status , resultString);
                     }
 
                     if (type == emMsgType.emGetOrderResult)
@@ -221,7 +220,7 @@ namespace ObreTia
                             showMessageResult = resultString;
                             status = emMsgStatus.emSuccess;
                         }
-                        send.WriteMessage(type, status, showMessageResult);
+                        pipeClient.WriteMessage(type, status, showMessageResult);
 
                     }
 
@@ -229,7 +228,7 @@ namespace ObreTia
                     {
                         String resultString = "";
                         emMsgStatus status = emMsgStatus.emSuccess;
-                        send.WriteMessage(type, status, resultString);
+                        pipeClient.WriteMessage(type, status, resultString);
                         Environment.Exit(0);
                         
                     }
