@@ -117,8 +117,8 @@ namespace ObreTia {
                 lastError = BelbeZaHttpClient.LastError;
                 return null;
             }
-            ObreTia.Service.ServiceCreateAudioResult reuslt = JSONConvert.FromJson<ObreTia.Service.ServiceCreateAudioResult>(responseJson);
-            return reuslt;
+            ObreTia.Service.ServiceCreateAudioResult result = JSONConvert.FromJson<ObreTia.Service.ServiceCreateAudioResult>(responseJson);
+            return result;
         }
 
         public static ObreTia.Service.ServiceGetAudioResult

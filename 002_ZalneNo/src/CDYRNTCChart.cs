@@ -86,8 +86,8 @@ namespace ZalneNo
 
             // Handles come from a counter that only increases, so an index freed by DelCurve or
             // ClearCurve is never handed out again.
-            this.lineCurves.Add(this.nGlobalInex, curve);
-            return this.nGlobalInex++;
+            this.lineCurves.Add(this.nGlobalIndex, curve);
+            return this.nGlobalIndex++;
         }
 
         public int Begin(int nVisualTime)
@@ -213,7 +213,7 @@ namespace ZalneNo
         private ZedGraphControl zedGraphDraw;
         private double tickStart;
         private System.Collections.Hashtable lineCurves;
-        private int nGlobalInex;
+        private int nGlobalIndex;
         private int mnVisualTime =100;
     }
 }
