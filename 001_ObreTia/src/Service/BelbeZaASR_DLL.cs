@@ -244,15 +244,15 @@ namespace ObreTia
         {
 
 
-            byte[] tmpByte = ObreTia.AES.AESEncrypt(serviceJson, requestKey);
+            byte[] encryptedJson = ObreTia.AES.AESEncrypt(serviceJson, requestKey);
 
 
-            int jsonLen = tmpByte.Length;
+            int jsonLen = encryptedJson.Length;
             byte[] jsonLenByte = UtilTools.intToBytes(jsonLen);
 
 
 
-            byte[] totalByte = UtilTools.concatBytes(jsonLenByte, tmpByte);
+            byte[] totalByte = UtilTools.concatBytes(jsonLenByte, encryptedJson);
             if (uploadData != null)
             {
                 totalByte = UtilTools.concatBytes(totalByte, uploadData);
@@ -261,7 +261,7 @@ namespace ObreTia
 
 
 
-            byte[] tempResp = new byte[0];
+            byte[] responseBytes = new byte[0];
 
             try
             {
@@ -294,7 +294,7 @@ namespace ObreTia
 
                     try
                     {
-                        tempResp = AES.AESDecrypt(data, BelbeZaHttpClient.requestKey);
+                        responseBytes = AES.AESDecrypt(data, BelbeZaHttpClient.requestKey);
 
                     }
                     catch (Exception ex1)
@@ -326,7 +326,7 @@ namespace ObreTia
 
 
 
-            String rtResponse = Encoding.UTF8.GetString(tempResp);
+            String rtResponse = Encoding.UTF8.GetString(responseBytes);
 
 
             return rtResponse;
