@@ -860,11 +860,11 @@ namespace ObreTia
             ServiceCreateOrder createOrder = new ServiceCreateOrder();
 
 
-            createOrder.OrderType = 1;
+            createOrder.OrderType = (int)emOrderType.emDocumentMark;
             createOrder.OrderName = audioFile.Name;
             createOrder.NeedMarkRole = 0;
             createOrder.NeedTimeline = 0;
-            createOrder.Accuracy = 1;
+            createOrder.Accuracy = (int)emTranserAccuracy.emWordForWord;
             createOrder.Description = "";
             createOrder.CustomSpec = "";
             createOrder.Deadline = lastDay.ToString("yyyy-MM-dd HH:mm:ss");
