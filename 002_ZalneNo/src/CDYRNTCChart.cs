@@ -135,13 +135,13 @@ namespace ZalneNo
             // that maps to an unusable entry returns 1.
             if (this.lineCurves.Contains(nCurveIndex))
             {
-                LineItem ll = this.lineCurves[nCurveIndex] as LineItem;
-                if (ll == null)
+                LineItem curve = this.lineCurves[nCurveIndex] as LineItem;
+                if (curve == null)
                 {
                     return 1;
                 }
 
-                IPointListEdit list = ll.Points as IPointListEdit;
+                IPointListEdit list = curve.Points as IPointListEdit;
                 if (list == null)
                 {
                     return 1;
@@ -168,13 +168,13 @@ namespace ZalneNo
         {
             if (this.lineCurves.Contains(nCurveIndex))
             {
-                LineItem ll = this.lineCurves[nCurveIndex] as LineItem;
-                if (ll == null)
+                LineItem curve = this.lineCurves[nCurveIndex] as LineItem;
+                if (curve == null)
                 {
                     return 1;
                 }
                 this.lineCurves.Remove(nCurveIndex);
-                this.zedGraphDraw.GraphPane.CurveList.Remove(ll);
+                this.zedGraphDraw.GraphPane.CurveList.Remove(curve);
             }
             Invalidate();
             return 0;
